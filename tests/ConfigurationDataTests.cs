@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Microsoft.Win32;
 using InstallRootUtilities;
-using RegistryInterface;
 using Xunit;
 
 namespace RegistryInterface.Tests
@@ -13,8 +12,7 @@ namespace RegistryInterface.Tests
     /// </summary>
     public class ConfigurationDataTests : IDisposable
     {
-        private const string TestRoot = "RegistryInterfaceTests";
-        private readonly string baseKeyName = TestRoot + "\\" + Guid.NewGuid().ToString("N");
+        private readonly string baseKeyName = "RegistryInterfaceTests-" + Guid.NewGuid().ToString("N");
         private readonly RegistryKey baseKey;
         private readonly ConfigurationData config = new ConfigurationData();
         private string errorMessage;
