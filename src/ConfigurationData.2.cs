@@ -12,8 +12,8 @@ namespace RegistryInterface
             errorMessage = String.Empty;
 
             //request & store user/admin configuration & setting types from the registry
+            Microsoft.Win32.RegistryKey pkeKey = null;
             Microsoft.Win32.RegistryKey installRootKey = null;
-            Microsoft.Win32.RegistryKey norritorKey = null;
             Microsoft.Win32.RegistryKey installRootVersionKey = null;
 
 
@@ -32,20 +32,20 @@ namespace RegistryInterface
                 // level at a time, so each level that is missing gets its own message. The read
                 // methods ask only for ExecuteKey rights with a read-only subtree check, which
                 // lets users without write access read settings.
-                installRootKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
+                pkeKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree,
                     System.Security.AccessControl.RegistryRights.ExecuteKey);
-                if (installRootKey != null)
+                if (pkeKey != null)
                 {
-                    norritorKey = installRootKey.OpenSubKey("InstallRoot",
+                    installRootKey = pkeKey.OpenSubKey("InstallRoot",
                         Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, 
                         System.Security.AccessControl.RegistryRights.ExecuteKey);
-                    if (norritorKey != null)
+                    if (installRootKey != null)
                     {
                         // Settings are kept per assembly version, so a build with a different
                         // AssemblyVersion reads and writes a separate subkey and does not see
                         // values stored by another version.
-                        installRootVersionKey = norritorKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion,
+                        installRootVersionKey = installRootKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion,
                             Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, 
                             System.Security.AccessControl.RegistryRights.ExecuteKey);
                         if (installRootVersionKey != null)
@@ -139,8 +139,8 @@ namespace RegistryInterface
                 // This finally also runs on the early returns inside the try, so every key opened
                 // along the path is closed however the method exits. Each handle is null-checked
                 // because a failed or missing open leaves the later keys unopened.
+                if (pkeKey != null) pkeKey.Close();
                 if (installRootKey != null) installRootKey.Close();
-                if (norritorKey != null) norritorKey.Close();
                 if (installRootVersionKey != null) installRootVersionKey.Close();
             }
             // Reached only when a key failed to open or an exception was caught. In both cases
@@ -160,8 +160,8 @@ namespace RegistryInterface
             bool retVal = false;
             errorMessage = String.Empty;
 
+            Microsoft.Win32.RegistryKey pkeKey = null;
             Microsoft.Win32.RegistryKey installRootKey = null;
-            Microsoft.Win32.RegistryKey norritorKey = null;
             Microsoft.Win32.RegistryKey installRootVersionKey = null;
 
             if (baseRegistryKey == null)
@@ -176,17 +176,17 @@ namespace RegistryInterface
                 // The write methods open each level with WriteKey and ReadWriteSubTree. OpenSubKey
                 // does not create missing keys, so the whole path must already exist, usually
                 // created at install time.
-                installRootKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
+                pkeKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree,
                     System.Security.AccessControl.RegistryRights.WriteKey);
-                if (installRootKey != null)
+                if (pkeKey != null)
                 {
-                    norritorKey = installRootKey.OpenSubKey("InstallRoot",
+                    installRootKey = pkeKey.OpenSubKey("InstallRoot",
                         Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, 
                         System.Security.AccessControl.RegistryRights.WriteKey);
-                    if (norritorKey != null)
+                    if (installRootKey != null)
                     {
-                        installRootVersionKey = norritorKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion,
+                        installRootVersionKey = installRootKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion,
                             Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree,
                             System.Security.AccessControl.RegistryRights.WriteKey);
                         if (installRootVersionKey != null)
@@ -271,8 +271,8 @@ namespace RegistryInterface
             }
             finally
             {
+                if (pkeKey != null) pkeKey.Close();
                 if (installRootKey != null) installRootKey.Close();
-                if (norritorKey != null) norritorKey.Close();
                 if (installRootVersionKey != null) installRootVersionKey.Close();
             }
             // Returns false for every failure path, including a missing key (message set, nothing
@@ -285,8 +285,8 @@ namespace RegistryInterface
             errorMessage = String.Empty;
 
             //request & store user/admin configuration & setting types from the registry
+            Microsoft.Win32.RegistryKey pkeKey = null;
             Microsoft.Win32.RegistryKey installRootKey = null;
-            Microsoft.Win32.RegistryKey norritorKey = null;
             Microsoft.Win32.RegistryKey installRootVersionKey = null;
 
             if (baseRegistryKey == null)
@@ -299,17 +299,17 @@ namespace RegistryInterface
 
             try
             {
-                installRootKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
+                pkeKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree,
                     System.Security.AccessControl.RegistryRights.ExecuteKey);
-                if (installRootKey != null)
+                if (pkeKey != null)
                 {
-                    norritorKey = installRootKey.OpenSubKey("InstallRoot",
+                    installRootKey = pkeKey.OpenSubKey("InstallRoot",
                         Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, 
                         System.Security.AccessControl.RegistryRights.ExecuteKey);
-                    if (norritorKey != null)
+                    if (installRootKey != null)
                     {
-                        installRootVersionKey = norritorKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
+                        installRootVersionKey = installRootKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
                             Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree,
                             System.Security.AccessControl.RegistryRights.ExecuteKey);
                         if (installRootVersionKey != null)
@@ -395,8 +395,8 @@ namespace RegistryInterface
             {
                 // Also runs for the returns inside the try, so the keys are released on the
                 // value-present and value-absent paths too.
+                if (pkeKey != null) pkeKey.Close();
                 if (installRootKey != null) installRootKey.Close();
-                if (norritorKey != null) norritorKey.Close();
                 if (installRootVersionKey != null) installRootVersionKey.Close();
             }
             return -1;
@@ -411,8 +411,8 @@ namespace RegistryInterface
             bool retVal = false;
             errorMessage = String.Empty;
 
+            Microsoft.Win32.RegistryKey pkeKey = null;
             Microsoft.Win32.RegistryKey installRootKey = null;
-            Microsoft.Win32.RegistryKey norritorKey = null;
             Microsoft.Win32.RegistryKey installRootVersionKey = null;
 
             if (baseRegistryKey == null)
@@ -424,17 +424,17 @@ namespace RegistryInterface
             }
             try
             {
-                installRootKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
+                pkeKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree,
                     System.Security.AccessControl.RegistryRights.WriteKey);
-                if (installRootKey != null)
+                if (pkeKey != null)
                 {
-                    norritorKey = installRootKey.OpenSubKey("InstallRoot",
+                    installRootKey = pkeKey.OpenSubKey("InstallRoot",
                         Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, 
                         System.Security.AccessControl.RegistryRights.WriteKey);
-                    if (norritorKey != null)
+                    if (installRootKey != null)
                     {
-                        installRootVersionKey = norritorKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
+                        installRootVersionKey = installRootKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
                             Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, 
                             System.Security.AccessControl.RegistryRights.WriteKey);
                         if (installRootVersionKey != null)
@@ -518,8 +518,8 @@ namespace RegistryInterface
             }
             finally
             {
+                if (pkeKey != null) pkeKey.Close();
                 if (installRootKey != null) installRootKey.Close();
-                if (norritorKey != null) norritorKey.Close();
                 if (installRootVersionKey != null) installRootVersionKey.Close();
             }
             return retVal;
@@ -533,8 +533,8 @@ namespace RegistryInterface
             errorMessage = String.Empty;
 
             //request & store user/admin configuration & setting types from the registry
+            Microsoft.Win32.RegistryKey pkeKey = null;
             Microsoft.Win32.RegistryKey installRootKey = null;
-            Microsoft.Win32.RegistryKey norritorKey = null;
             Microsoft.Win32.RegistryKey installRootVersionKey = null;
 
             if (baseRegistryKey == null)
@@ -546,17 +546,17 @@ namespace RegistryInterface
             }
             try
             {
-                installRootKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
+                pkeKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree,
                     System.Security.AccessControl.RegistryRights.ExecuteKey);
-                if (installRootKey != null)
+                if (pkeKey != null)
                 {
-                    norritorKey = installRootKey.OpenSubKey("InstallRoot", 
+                    installRootKey = pkeKey.OpenSubKey("InstallRoot", 
                         Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, 
                         System.Security.AccessControl.RegistryRights.ExecuteKey);
-                    if (norritorKey != null)
+                    if (installRootKey != null)
                     {
-                        installRootVersionKey = norritorKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
+                        installRootVersionKey = installRootKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
                             Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, 
                             System.Security.AccessControl.RegistryRights.ExecuteKey);
                         if (installRootVersionKey != null)
@@ -637,8 +637,8 @@ namespace RegistryInterface
             }
             finally
             {
+                if (pkeKey != null) pkeKey.Close();
                 if (installRootKey != null) installRootKey.Close();
-                if (norritorKey != null) norritorKey.Close();
                 if (installRootVersionKey != null) installRootVersionKey.Close();
             }
             return -1;
@@ -652,8 +652,8 @@ namespace RegistryInterface
             // Starts false; only a completed SetValue sets it true.
             bool retVal = false;
             errorMessage = String.Empty;
+            Microsoft.Win32.RegistryKey pkeKey = null;
             Microsoft.Win32.RegistryKey installRootKey = null;
-            Microsoft.Win32.RegistryKey norritorKey = null;
             Microsoft.Win32.RegistryKey installRootVersionKey = null;
 
             if (baseRegistryKey == null)
@@ -665,17 +665,17 @@ namespace RegistryInterface
             }
             try
             {
-                installRootKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
+                pkeKey = baseRegistryKey.OpenSubKey("Software\\ZalteLio-PKE",
                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree,
                     System.Security.AccessControl.RegistryRights.WriteKey);
-                if (installRootKey != null)
+                if (pkeKey != null)
                 {
-                    norritorKey = installRootKey.OpenSubKey("InstallRoot", 
+                    installRootKey = pkeKey.OpenSubKey("InstallRoot", 
                         Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree,
                         System.Security.AccessControl.RegistryRights.WriteKey);
-                    if (norritorKey != null)
+                    if (installRootKey != null)
                     {
-                        installRootVersionKey = norritorKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
+                        installRootVersionKey = installRootKey.OpenSubKey(InstallRootUtilities.IRUtils.AssemblyVersion, 
                             Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, 
                             System.Security.AccessControl.RegistryRights.WriteKey);
                         if (installRootVersionKey != null)
@@ -754,8 +754,8 @@ namespace RegistryInterface
             {
                 // Closes whatever subset of the three keys was opened. The null checks matter
                 // because a failed open stops the descent early.
+                if (pkeKey != null) pkeKey.Close();
                 if (installRootKey != null) installRootKey.Close();
-                if (norritorKey != null) norritorKey.Close();
                 if (installRootVersionKey != null) installRootVersionKey.Close();
             }
             // False means nothing was written: a missing key, a missing write permission, or a
