@@ -705,8 +705,7 @@ namespace RegistryInterface
                 Logging.Logger.Debug("The baseRegistryKey used in a call within SetUpdateFrequency() is null");
                 // This returns false just as the other methods do on a null base key. errorMessage
                 // has already been logged.
-                success = false;
-                return success;
+                return false;
             }
 
             // using a try finally here to ensure the open registry keys get closed even if there is an error.
